@@ -15,10 +15,10 @@ namespace CALTETIX.Rtc.RtcLoggingNet
         private readonly string _path;
         /// <summary>出力レベル</summary>
         private int _outLevel = 1;
-        /// <summary>ファイルサイズ上限(バイト)</summary>
-        private int _fileSizeMax = int.MaxValue;
-        /// <summary>ファイル数上限</summary>
-        private int _fileCountMax = 1;
+        /// <summary>ファイルサイズ上限(バイト、全インスタンス共通)</summary>
+        private static int _fileSizeMax = int.MaxValue;
+        /// <summary>ファイル数上限(全インスタンス共通)</summary>
+        private static int _fileCountMax = 1;
         /// <summary>ファイル名</summary>
         private string _fileName;
         /// <summary>メソッド名</summary>
