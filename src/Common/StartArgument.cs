@@ -23,7 +23,7 @@ namespace CALTETIX.Softphone.DataMeeting.Common
         /// <summary>自ポート上限</summary>
         public int LocalPortMax { get; private set; }
         /// <summary>GMのIPアドレス</summary>
-        public string GmIPAddoress { get; private set; }
+        public string GmIPAddress { get; private set; }
         /// <summary>GMのポート</summary>
         public int GmPort { get; private set; }
         /// <summary>SlapID</summary>
@@ -59,7 +59,7 @@ namespace CALTETIX.Softphone.DataMeeting.Common
             LocalAddress = args[4];
             LocalPortMin = value[5];
             LocalPortMax = value[6];
-            GmIPAddoress = args[7];
+            GmIPAddress = args[7];
             GmPort = value[8];
             SlapID = value[9];
             GroupID = value[10];

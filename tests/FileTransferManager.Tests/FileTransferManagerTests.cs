@@ -49,7 +49,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer.Tests
             StartArgument a = new StartArgument();
             Assert.True(a.GetStartArgument(args));
             Assert.Equal(line, String.Join(" ", a.LogFilePath, a.LogCount, a.LogSize, a.LogLevel, a.LocalAddress,
-                a.LocalPortMin, a.LocalPortMax, a.GmIPAddoress, a.GmPort, a.SlapID, a.GroupID));
+                a.LocalPortMin, a.LocalPortMax, a.GmIPAddress, a.GmPort, a.SlapID, a.GroupID));
             Assert.False(a.GetStartArgument(new string[10]));
             args[9] = "x";
             Assert.False(a.GetStartArgument(args));

@@ -53,7 +53,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
             fileTransferManager.Terminate += new CALTETIX.Rtc.RtcApSdk.ServerTerminateEventHandler(fileTransferManager_Terminate);
 
             //ファイル転送部の起動。
-            fileTransferManager.Start(startArgument.GmIPAddoress, startArgument.GmPort, startArgument.SlapID, startArgument.GroupID);
+            fileTransferManager.Start(startArgument.GmIPAddress, startArgument.GmPort, startArgument.SlapID, startArgument.GroupID);
         }
 
         /// <summary>
