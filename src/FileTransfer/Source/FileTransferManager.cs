@@ -1,7 +1,6 @@
 namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 {
     using System;
-    using System.Diagnostics;
 
     using CALTETIX.Rtc.RtcApSdk;
     using CALTETIX.Rtc.RtcLoggingNet;
