@@ -26,8 +26,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            FileTransferManagerForm fileTransferManagerForm = new FileTransferManagerForm(startArgument);
-            Application.Run(fileTransferManagerForm);
+            Application.Run(new FileTransferManagerForm(startArgument));
         }
     }
 }
